@@ -1,0 +1,2 @@
+CREATE TABLE dbo.StuRec (RollNo INT IDENTITY PRIMARY KEY, Name VARCHAR(100));
+CREATE TABLE dbo.StuMark (RollNo INT, Marks INT);

@@ -1,0 +1,1 @@
+<%@ WebService Class="Lanlavio.StudentService.StudentWebService" %>
