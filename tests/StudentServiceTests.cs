@@ -8,6 +8,9 @@ using System.Web.Script.Serialization;
 using Lanlavio.Interface;
 using Xunit;
 
+// The tests share one database, and some count on the RollNo that comes next.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Lanlavio.Tests
 {
     /// <summary>
@@ -17,9 +20,9 @@ namespace Lanlavio.Tests
     {
         public const string Service = "http://127.0.0.1:8082/";
 
-        private readonly IStudent student = new WebChannelFactory<IStudent>(new WebHttpBinding(), new Uri(Service + "Student.svc")).CreateChannel();
+        internal static readonly IStudent student = new WebChannelFactory<IStudent>(new WebHttpBinding(), new Uri(Service + "Student.svc")).CreateChannel();
 
-        private int Insert(string name, int? mark = null)
+        internal static int Insert(string name, int? mark = null)
         {
             int rollNo = student.InsertStudent(new StudentRecord { Name = name });
             if (mark.HasValue)
@@ -27,7 +30,7 @@ namespace Lanlavio.Tests
             return rollNo;
         }
 
-        private static StudentMark GetStudentDetail(int rollNo)
+        internal static StudentMark GetStudentDetail(int rollNo)
         {
             using (var client = new WebClient())
             {

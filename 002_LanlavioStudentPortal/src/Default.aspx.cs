@@ -16,12 +16,8 @@ namespace Lanlavio.StudentPortal
             // again would append duplicate entries.
             if (!Page.IsPostBack)
             {
-                // Throws NullReferenceException if the WcfServiceUri app setting is missing.
-                var WcfServiceUri = ConfigurationManager.AppSettings["WcfServiceUri"].ToString();
-                WebChannelFactory<IStudent> channelFactory = new WebChannelFactory<IStudent>(new System.ServiceModel.WebHttpBinding(), new Uri(WcfServiceUri));
-
                 //Create the Channel
-                IStudent student = channelFactory.CreateChannel();
+                IStudent student = CreateStudentChannel();
 
                 //Get all the Students
                 List<ListItem> studentInfoCollection = student.GetStudents();
@@ -38,6 +34,54 @@ namespace Lanlavio.StudentPortal
                     ddlStudents.Items.Add(item);
                 }
             }
+        }
+
+        private IStudent CreateStudentChannel()
+        {
+            // Throws NullReferenceException if the WcfServiceUri app setting is missing.
+            var WcfServiceUri = ConfigurationManager.AppSettings["WcfServiceUri"].ToString();
+            WebChannelFactory<IStudent> channelFactory = new WebChannelFactory<IStudent>(new System.ServiceModel.WebHttpBinding(), new Uri(WcfServiceUri));
+            return channelFactory.CreateChannel();
+        }
+
+        // The value of each student in ddlStudents is its RollNo.
+        private int SelectedRollNo
+        {
+            get { return int.Parse(ddlStudents.SelectedValue); }
+        }
+
+        // The list is filled on the first load only, so each button keeps it up to date itself.
+        protected void btnInsert_Click(object sender, EventArgs e)
+        {
+            int rollNo = CreateStudentChannel().InsertStudent(new StudentRecord { Name = txtName.Text });
+            ddlStudents.Items.Add(new ListItem(txtName.Text, rollNo.ToString()));
+            lblResult.Text = "Inserted student " + rollNo;
+        }
+
+        protected void btnModify_Click(object sender, EventArgs e)
+        {
+            CreateStudentChannel().UpdateStudent(new StudentRecord { RollNo = SelectedRollNo, Name = txtName.Text });
+            ddlStudents.SelectedItem.Text = txtName.Text;
+            lblResult.Text = "Modified student " + SelectedRollNo;
+        }
+
+        protected void btnDelete_Click(object sender, EventArgs e)
+        {
+            CreateStudentChannel().DeleteStudent(new StudentRecord { RollNo = SelectedRollNo });
+            lblResult.Text = "Deleted student " + SelectedRollNo;
+            ddlStudents.Items.Remove(ddlStudents.SelectedItem);
+        }
+
+        protected void btnAdd_Click(object sender, EventArgs e)
+        {
+            CreateStudentChannel().InsertMark(new StudentMark { RollNo = SelectedRollNo, Mark = int.Parse(txtMarks.Text) });
+            lblResult.Text = "Added the mark of student " + SelectedRollNo;
+        }
+
+        protected void btnSave_Click(object sender, EventArgs e)
+        {
+            CreateStudentChannel().UpdateMarks(new StudentMark { RollNo = SelectedRollNo, Mark = int.Parse(txtMarks.Text) });
+            lblResult.Text = "Saved the mark of student " + SelectedRollNo;
         }
     }
 }
