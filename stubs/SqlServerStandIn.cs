@@ -44,40 +44,47 @@ namespace Lanlavio.Stubs
         {
             using (client)
             {
-                var stream = client.GetStream();
-                int type;
-                byte[] message;
-                while ((message = Receive(stream, out type)) != null)
+                try
                 {
-                    var reply = new BinaryWriter(new MemoryStream(), Encoding.Unicode);
-                    if (type == 0x12)
+                    var stream = client.GetStream();
+                    int type;
+                    byte[] message;
+                    while ((message = Receive(stream, out type)) != null)
                     {
-                        // PRELOGIN: VERSION 16.0, ENCRYPTION 2 (not supported).
-                        reply.Write(new byte[] { 0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 2 });
+                        var reply = new BinaryWriter(new MemoryStream(), Encoding.Unicode);
+                        if (type == 0x12)
+                        {
+                            // PRELOGIN: VERSION 16.0, ENCRYPTION 2 (not supported).
+                            reply.Write(new byte[] { 0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 2 });
+                        }
+                        else if (type == 0x10)
+                        {
+                            // LOGIN7, any user: ENVCHANGE collation, LOGINACK for TDS 7.4, DONE.
+                            reply.Write(new byte[] { 0xE3, 8, 0, 7, 5 });
+                            reply.Write(Collation);
+                            reply.Write(new byte[] { 0, 0xAD, 24, 0, 1, 0x74, 0, 0, 4 });
+                            WriteName(reply, "StandIn");
+                            reply.Write(new byte[] { 16, 0, 0, 0 });
+                            WriteDone(reply, 0, 0);
+                        }
+                        else if (type == 1)
+                        {
+                            // SQL batch: ALL_HEADERS, then the text.
+                            int start = BitConverter.ToInt32(message, 0);
+                            Run(reply, Encoding.Unicode.GetString(message, start, message.Length - start), new List<KeyValuePair<string, object>>());
+                        }
+                        else if (type == 3)
+                        {
+                            // RPC sp_executesql: ALL_HEADERS, ProcID, flags, then statement, declarations, values.
+                            var parameters = ReadParameters(message, BitConverter.ToInt32(message, 0) + 6);
+                            Run(reply, (string)parameters[0].Value, parameters.GetRange(2, parameters.Count - 2));
+                        }
+                        Send(stream, ((MemoryStream)reply.BaseStream).ToArray());
                     }
-                    else if (type == 0x10)
-                    {
-                        // LOGIN7, any user: ENVCHANGE collation, LOGINACK for TDS 7.4, DONE.
-                        reply.Write(new byte[] { 0xE3, 8, 0, 7, 5 });
-                        reply.Write(Collation);
-                        reply.Write(new byte[] { 0, 0xAD, 24, 0, 1, 0x74, 0, 0, 4 });
-                        WriteName(reply, "StandIn");
-                        reply.Write(new byte[] { 16, 0, 0, 0 });
-                        WriteDone(reply, 0, 0);
-                    }
-                    else if (type == 1)
-                    {
-                        // SQL batch: ALL_HEADERS, then the text.
-                        int start = BitConverter.ToInt32(message, 0);
-                        Run(reply, Encoding.Unicode.GetString(message, start, message.Length - start), new List<KeyValuePair<string, object>>());
-                    }
-                    else if (type == 3)
-                    {
-                        // RPC sp_executesql: ALL_HEADERS, ProcID, flags, then statement, declarations, values.
-                        var parameters = ReadParameters(message, BitConverter.ToInt32(message, 0) + 6);
-                        Run(reply, (string)parameters[0].Value, parameters.GetRange(2, parameters.Count - 2));
-                    }
-                    Send(stream, ((MemoryStream)reply.BaseStream).ToArray());
+                }
+                catch (IOException)
+                {
+                    // The client went away; only its connection ends.
                 }
             }
         }
@@ -210,19 +217,14 @@ namespace Lanlavio.Stubs
         {
             var message = new MemoryStream();
             var header = new byte[8];
+            type = 0;
             do
             {
                 if (!Fill(stream, header))
-                {
-                    type = 0;
                     return null;
-                }
                 var body = new byte[(header[2] << 8 | header[3]) - 8];
                 if (!Fill(stream, body))
-                {
-                    type = 0;
                     return null;
-                }
                 message.Write(body, 0, body.Length);
                 type = header[0];
             } while ((header[1] & 1) == 0);
