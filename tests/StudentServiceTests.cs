@@ -87,6 +87,12 @@ namespace Lanlavio.Tests
         }
 
         [Fact]
+        public void GetStudentDetailAnswersMarkZeroForAStudentWithoutAMark()
+        {
+            Assert.Equal(0, GetStudentDetail(Insert("Nan")).Mark);
+        }
+
+        [Fact]
         public void DeleteStudentRemovesTheStudentAndTheMarks()
         {
             int rollNo = Insert("Hal", 50);

@@ -58,7 +58,7 @@ namespace Lanlavio.StudentService
             string mark = String.Empty;
             if (ds.Tables != null)
             {
-                // A missing student or mark leaves mark as an empty string.
+                // A missing student or mark leaves mark as an empty string, which gives a Mark of 0.
                 if (ds.Tables["StudentDetailRecord"].Rows.Count > 0)
                 {
                     DataTable dataTable = ds.Tables["StudentDetailRecord"];
@@ -72,7 +72,7 @@ namespace Lanlavio.StudentService
             // The RollNo in the result is echoed from the request rather than read from the query
             // result.
             sMark.RollNo = stu.RollNo;
-            sMark.Mark = Convert.ToInt32(mark);
+            sMark.Mark = String.IsNullOrEmpty(mark) ? 0 : Convert.ToInt32(mark);
 
             return sMark;
             
