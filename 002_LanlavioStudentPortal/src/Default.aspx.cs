@@ -36,11 +36,20 @@ namespace Lanlavio.StudentPortal
             }
         }
 
+        // The factory of this request's channel, closed when the page unloads.
+        private WebChannelFactory<IStudent> channelFactory;
+
+        protected void Page_Unload(object sender, EventArgs e)
+        {
+            if (channelFactory != null)
+                channelFactory.Close();
+        }
+
         private IStudent CreateStudentChannel()
         {
             // Throws NullReferenceException if the WcfServiceUri app setting is missing.
             var WcfServiceUri = ConfigurationManager.AppSettings["WcfServiceUri"].ToString();
-            WebChannelFactory<IStudent> channelFactory = new WebChannelFactory<IStudent>(new System.ServiceModel.WebHttpBinding(), new Uri(WcfServiceUri));
+            channelFactory = new WebChannelFactory<IStudent>(new System.ServiceModel.WebHttpBinding(), new Uri(WcfServiceUri));
             return channelFactory.CreateChannel();
         }
 

@@ -97,8 +97,15 @@ namespace Lanlavio.StudentService
 
             //Opwn database Connection & insert student record
             conn.Open();
-            object i = cmd.ExecuteScalar();
-            conn.Close();
+            object i;
+            try
+            {
+                i = cmd.ExecuteScalar();
+            }
+            finally
+            {
+                conn.Close();
+            }
             cmd.Dispose();
 
 
@@ -161,8 +168,14 @@ namespace Lanlavio.StudentService
             //Open database Connection
             conn.Open();
             //Execute command with no result
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
             cmd.Dispose();
 
         }
@@ -194,8 +207,14 @@ namespace Lanlavio.StudentService
             //Open database Connection
             conn.Open();
             //Exceute query without return type
-            cmd.ExecuteNonQuery();            
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
             cmd.Dispose();
         }
 
