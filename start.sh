@@ -5,9 +5,9 @@ cd "$(dirname "$0")" && R=/tmp/lanlavio
 [ -f $R/pids ] && { kill $(cat $R/pids); nginx -c $R/nginx.conf -s stop; } 2>/dev/null
 rm -f $R/pids && [ "$1" = stop ] && exit
 mkdir -p $R && dotnet build -v q -nologo || exit 1
-setsid mono stubs/bin/Debug/net48/SqlServerStandIn.exe 003_LanlavioStudentService/App_Data/Schema.sql 14330 &> $R/db.log & echo $! >> $R/pids
+setsid mono stubs/bin/Debug/net48/SqlServerStandIn.exe Lanlavio.StudentService/App_Data/Schema.sql 14330 &> $R/db.log & echo $! >> $R/pids
 echo "pid $R/nginx.pid; error_log $R/nginx.log; events {} http { access_log off;" > $R/nginx.conf
-for a in "8081 002_LanlavioStudentPortal" "8082 003_LanlavioStudentService"; do
+for a in "8081 Lanlavio.StudentPortal" "8082 Lanlavio.StudentService"; do
   set -- $a
   setsid fastcgi-mono-server4 /applications=/:$PWD/$2 /socket=tcp:127.0.0.1:$(($1 + 1000)) &> $R/$1.log & echo $! >> $R/pids
   echo "server { listen 127.0.0.1:$1; root $PWD/$2; index Default.aspx; location / { fastcgi_pass 127.0.0.1:$(($1 + 1000));
