@@ -24,10 +24,10 @@ namespace Lanlavio.StudentPortal
 
                 // The "-1" entry goes in first so it sits at index 0 as the prompt, ahead of every
                 // student.
-                ListItem defalutListItem = new ListItem();
-                defalutListItem.Value = "-1";
-                defalutListItem.Text = "Select a value";
-                ddlStudents.Items.Add(defalutListItem);
+                ListItem defaultListItem = new ListItem();
+                defaultListItem.Value = "-1";
+                defaultListItem.Text = "Select a value";
+                ddlStudents.Items.Add(defaultListItem);
 
                 foreach (ListItem item in studentInfoCollection)
                 {
